@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace GardeRel
+{
+    public interface ISQLite
+    {
+        SQLiteConnection GetConnection();
+    }
+}
