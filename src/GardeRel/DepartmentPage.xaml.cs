@@ -76,7 +76,7 @@ namespace GardeRel
 
         private void Srch_Contact_TextChanged(object sender, TextChangedEventArgs e)
         {
-            DetailedList.ItemsSource = telephoneDatabase.FillTelephone("Extra2", Srch_Contact.Text);
+            DetailedList.ItemsSource = telephoneDatabase.FillTelephone("Department", Srch_Contact.Text);
         }
     }
 }
