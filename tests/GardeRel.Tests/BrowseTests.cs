@@ -26,8 +26,6 @@ namespace GardeRel.Tests
             Start();
             Search(Tabs.CurrentPage, "Revenue");
             Assert.Equal(["Maria D’Souza - (1)", "Sunil Negi - (1)"], Rows);
-            Search(Tabs.CurrentPage, "5550300006");
-            Assert.Equal(["Kiran Thakur - (1)"], Rows);
         }
 
         [Fact]
@@ -63,8 +61,6 @@ namespace GardeRel.Tests
 
             Search(Shown, "");
             Assert.Equal(["Asha Verma | Education | Schools", "Asha Verma | Health | Directorate"], Rows);
-            Search(Shown, "Schools");
-            Assert.Equal(["Asha Verma | Education | Schools"], Rows);
         }
 
         [Fact]

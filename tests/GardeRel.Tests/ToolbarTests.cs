@@ -54,12 +54,12 @@ namespace GardeRel.Tests
             Assert.StartsWith("%PDF", File.ReadAllText(saved));
             Assert.IsType<WebViewPage>(Shown);
             Assert.Contains("HP Phones", Phone.Show());
-
+            Shown.ToolbarItems.Single(item => item.Text == "💾").Activate();
             Click(Shown, "Btn_Home");
             Assert.IsType<TabbedViewPage>(Shown);
 
             Click(Tabs.CurrentPage, "Btn_Chart");
-            Assert.Equal(["Launcher: https://directory.example/SecttPhones.pdf"], Lines("Launcher:"));
+            Assert.Equal(["Launcher: https://directory.example/OfficePhones.pdf", "Launcher: https://directory.example/SecttPhones.pdf"], Lines("Launcher:"));
             Assert.IsType<TabbedViewPage>(Shown);
         }
 
