@@ -151,11 +151,8 @@ namespace Xamarin.Forms
     {
         public static Color Transparent => new Color(0x00FFFFFF);
 
-        public static Color FromHex(string hex)
-        {
-            var argb = Convert.ToUInt32(hex.TrimStart('#'), 16);
-            return new Color(hex.Length == 7 ? argb | 0xFF000000 : argb);
-        }
+        // An opaque colour from "#RRGGBB".
+        public static Color FromHex(string hex) => new Color(Convert.ToUInt32(hex.TrimStart('#'), 16) | 0xFF000000);
     }
 
     // App.xaml's Style resource; applying styles is a renderer's business.
