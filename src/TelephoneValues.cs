@@ -159,9 +159,9 @@ namespace GardeRel
         {
             try
             {
-                conn.Query<Telephone>("Insert INTO Telephone (Department,Mobile,Name,PhoneOffice,PhoneResi,SubDepartment,Extra1,Extra2,Extra3) VALUES " + Query);
+                conn.Execute("Insert INTO Telephone (Department,Mobile,Name,PhoneOffice,PhoneResi,SubDepartment,Extra1,Extra2,Extra3) VALUES " + Query);
             }
-            catch { }
+            catch { throw; }
             return "success";
         }
         public string Custom(string query)
@@ -171,7 +171,7 @@ namespace GardeRel
         }
         public string Delete()
         {
-            conn.Query<Telephone>("Delete From Telephone");
+            conn.Execute("Delete From Telephone");
             return "success";
         }
     }

@@ -34,14 +34,24 @@ namespace GardeRel.Tests
                 App.AppBaseURL = Server.Address + url;
                 Click(Tabs.CurrentPage, "Btn_Refresh");
             }
+            App.AppBaseURL = DirectoryURL;
+            var db = new TelephoneDatabase();
+            db.Custom("CREATE TRIGGER Locked BEFORE DELETE ON Telephone BEGIN SELECT RAISE(ABORT, 'database is locked'); END");
+            Click(Tabs.CurrentPage, "Btn_Refresh");
 
             var alerts = Lines("Alert:");
             Assert.Equal("Alert: HP Phones | It seems that you are offline. Please check your internet connection | OK", alerts[0]);
             Assert.StartsWith("Alert: HP Phones | NotFound Something went wrong while connecting the data server", alerts[1]);
             Assert.Equal("Alert: HP Phones | Invalid key | OK", alerts[2]);
             Assert.StartsWith("Alert: HP Phones | Unexpected character", alerts[3]);
-            Assert.Equal(4, alerts.Length);
+            Assert.Equal("Alert: HP Phones | database is locked | OK", alerts[4]);
+            Assert.Equal(5, alerts.Length);
             Assert.Equal(rows, Rows);
+
+            db.Custom("DROP TRIGGER Locked");
+            db.Custom("CREATE TRIGGER Full BEFORE INSERT ON Telephone BEGIN SELECT RAISE(ABORT, 'database or disk is full'); END");
+            Click(Tabs.CurrentPage, "Btn_Refresh");
+            Assert.Equal("Alert: HP Phones | database or disk is full | OK", Lines("Alert:")[5]);
         }
 
         [Fact]
