@@ -66,10 +66,10 @@ namespace GardeRel
 
         private void DetailedList_ItemTapped(object sender, ItemTappedEventArgs e)
         {
-            Telephone Ptt = e.Item as Telephone;
+            Telephone selectedItem = e.Item as Telephone;
             Navigation.PushAsync(new UngroupedPage(
-                Ptt,
-                "Department: " + Ptt.Department,
+                selectedItem,
+                "Department: " + selectedItem.Department,
                 "Department",
                 Srch_Contact.Text));
         }

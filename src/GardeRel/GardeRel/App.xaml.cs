@@ -95,23 +95,23 @@ namespace GardeRel
                                     int count = 0;
                                     db.Delete();
                                     string s = null;
-                                    foreach (var ps in businessObject)
+                                    foreach (var property in businessObject)
                                     {
-                                        if (ps.Key == "telephone")
+                                        if (property.Key == "telephone")
                                         {
-                                            foreach (var vit in ps.Value)
+                                            foreach (var item in property.Value)
                                             {
                                                 count++;
                                                 Telephone telephone = new Telephone();
-                                                telephone.Department = vit["Department"].ToString().Replace("'", "’");
-                                                telephone.Mobile = vit["Mobile"].ToString().Replace("'", "’");
-                                                telephone.Name = vit["Name"].ToString().Replace("'", "’");
-                                                telephone.PhoneOffice = vit["PhoneOffice"].ToString().Replace("'", "’");
-                                                telephone.PhoneResi = vit["PhoneResi"].ToString().Replace("'", "’");
-                                                telephone.SubDepartment = vit["SubDepartment"].ToString().Replace("'", "’");
-                                                telephone.Extra1 = vit["Extra1"].ToString().Replace("'", "’");
-                                                telephone.Extra2 = vit["Extra2"].ToString().Replace("'", "’");
-                                                telephone.Extra3 = vit["Extra3"].ToString().Replace("'", "’");
+                                                telephone.Department = item["Department"].ToString().Replace("'", "’");
+                                                telephone.Mobile = item["Mobile"].ToString().Replace("'", "’");
+                                                telephone.Name = item["Name"].ToString().Replace("'", "’");
+                                                telephone.PhoneOffice = item["PhoneOffice"].ToString().Replace("'", "’");
+                                                telephone.PhoneResi = item["PhoneResi"].ToString().Replace("'", "’");
+                                                telephone.SubDepartment = item["SubDepartment"].ToString().Replace("'", "’");
+                                                telephone.Extra1 = item["Extra1"].ToString().Replace("'", "’");
+                                                telephone.Extra2 = item["Extra2"].ToString().Replace("'", "’");
+                                                telephone.Extra3 = item["Extra3"].ToString().Replace("'", "’");
                                                 if (String.IsNullOrEmpty(s)) { s = $@"( '{telephone.Department}','{telephone.Mobile}','{telephone.Name}','{telephone.PhoneOffice}','{telephone.PhoneResi}','{telephone.SubDepartment}','{telephone.Extra1}','{telephone.Extra2}','{telephone.Extra3}' )"; }
                                                 else { s += $@", ( '{telephone.Department}','{telephone.Mobile}','{telephone.Name}','{telephone.PhoneOffice}','{telephone.PhoneResi}','{telephone.SubDepartment}','{telephone.Extra1}','{telephone.Extra2}','{telephone.Extra3}' )"; }
                                                 if (count % 500 == 0) {db.InsertQuery(s);
