@@ -26,7 +26,6 @@ namespace GardeRel
         protected override void OnAppearing()
         {
             Lbl_LastUpdate.Text = Preferences.Get("LastUpdate", "Last Updated On : ");
-            TelephoneDatabase telephoneDatabase = new TelephoneDatabase();
             DetailedList.ItemsSource = telephoneDatabase.FillTelephone("Department", Srch_Contact.Text);
         }
 
@@ -35,7 +34,6 @@ namespace GardeRel
             Loading_activity.IsVisible = true;
             if (await App.GetData() == 200)
             {
-                TelephoneDatabase telephoneDatabase = new TelephoneDatabase();
                 telephoneDatabase.FillTelephone("Department", "");
                 DetailedList.ItemsSource = telephoneDatabase.FillTelephone("Department", Srch_Contact.Text);
             }

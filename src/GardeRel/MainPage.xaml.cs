@@ -21,8 +21,7 @@ namespace GardeRel
                     Loading_activity.IsVisible = true;
                     if (await App.GetData() == 200)
                     {
-                        var telephoneDatabaseq = new TelephoneDatabase();
-                        DetailedList.ItemsSource = telephoneDatabaseq.FillTelephone("name", Srch_Contact.Text);
+                        DetailedList.ItemsSource = telephoneDatabase.FillTelephone("name", Srch_Contact.Text);
                     }
                     Loading_activity.IsVisible = false;
                 }
@@ -56,7 +55,6 @@ namespace GardeRel
             Loading_activity.IsVisible = true;
             if (await App.GetData() == 200)
             {
-                var telephoneDatabase = new TelephoneDatabase();
                 DetailedList.ItemsSource = telephoneDatabase.FillTelephone("name", Srch_Contact.Text);
             }
             Loading_activity.IsVisible = false;

@@ -26,7 +26,6 @@ namespace GardeRel
         protected override void OnAppearing()
         {
             Lbl_LastUpdate.Text = Preferences.Get("LastUpdate", "Last Updated On : ");
-            TelephoneDatabase telephoneDatabase = new TelephoneDatabase();
             DetailedList.ItemsSource = telephoneDatabase.FillTelephone("Extra2", Srch_Contact.Text);
         }        
         async void Btn_Refresh_Clicked(object sender, EventArgs e)

@@ -73,11 +73,9 @@ namespace GardeRel
         {
             Loading_activity.IsVisible = true;
 
-            var result = await App.GetData();
-            if (result == 200)
+            if (await App.GetData() == 200)
             {
-                var db = new TelephoneDatabase();
-                db.FillTelephone("name", "");
+                new TelephoneDatabase().FillTelephone("name", "");
             }
 
             Loading_activity.IsVisible = false;
