@@ -32,7 +32,7 @@ namespace GardeRel
         {
             if (Connectivity.NetworkAccess == NetworkAccess.Internet)
             {
-                if (Device.RuntimePlatform == "Android")
+                if (Device.RuntimePlatform == Device.Android)
                 {
                     try
                     {
@@ -66,7 +66,7 @@ namespace GardeRel
                 {
                     if (await Application.Current.MainPage.DisplayAlert("New Version", $"There is a new version (v{ LatestVersion}) of this app available. Would you like to update now?", "Yes", "No"))
                     {
-                        if (Device.RuntimePlatform == "Android") { await Xamarin.Essentials.Launcher.OpenAsync("https://play.google.com/store/apps/details?id=com.example.directory"); }
+                        if (Device.RuntimePlatform == Device.Android) { await Xamarin.Essentials.Launcher.OpenAsync("https://play.google.com/store/apps/details?id=com.example.directory"); }
                         else { await Xamarin.Essentials.Launcher.OpenAsync("https://apps.apple.com/us/app/directory/id0000000000"); }
                     }
                 }
