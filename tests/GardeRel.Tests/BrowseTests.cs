@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace GardeRel.Tests
 {
-    // Jobs 1 to 6: first load, the tabs and their searches, drill-down and call.
+    // First load, the tabs and their searches, drill-down and call.
     public class BrowseTests : PhoneTest
     {
         public BrowseTests(Server server) : base(server) { }

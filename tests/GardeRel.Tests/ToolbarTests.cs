@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace GardeRel.Tests
 {
-    // Jobs 7 to 11: refresh, charts, the web view pages, the More tab and the update check.
+    // Refresh, charts, the web view pages, the More tab and the update check.
     public class ToolbarTests : PhoneTest
     {
         public ToolbarTests(Server server) : base(server) { }
