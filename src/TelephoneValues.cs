@@ -157,11 +157,7 @@ namespace GardeRel
         }
         public string InsertQuery(string Query)
         {
-            try
-            {
-                conn.Execute("Insert INTO Telephone (Department,Mobile,Name,PhoneOffice,PhoneResi,SubDepartment,Extra1,Extra2,Extra3) VALUES " + Query);
-            }
-            catch { throw; }
+            conn.Execute("Insert INTO Telephone (Department,Mobile,Name,PhoneOffice,PhoneResi,SubDepartment,Extra1,Extra2,Extra3) VALUES " + Query);
             return "success";
         }
         public string Custom(string query)
